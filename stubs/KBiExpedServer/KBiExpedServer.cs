@@ -150,8 +150,13 @@ namespace KBiExpedServer
             string __sentencia = pDataIN.Length > 0 ? pDataIN[0] as string : null;
             Registrar("EjecutarSQL", __sentencia);
             pDataOUT = new object[] { __sentencia };
-            pStError = string.IsNullOrEmpty(__sentencia) ? "Sentencia SQL vacia" : "";
-            return string.IsNullOrEmpty(__sentencia) ? 1 : 0;
+            if (string.IsNullOrEmpty(__sentencia))
+            {
+                pStError = "Sentencia SQL vacia";
+                return 1;
+            }
+            pStError = "";
+            return 0;
         }
     }
 }
