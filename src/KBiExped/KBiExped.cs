@@ -48,15 +48,10 @@ namespace KBiExpedBD
                 }
                 return resultado;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Err)
             {
                 InicializaServer();
-                var resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resultado == null)
-                {
-                    return DBNull.Value;
-                }
-                return resultado;
+                throw new COMException(Err.GetType().FullName + Message);
             }
             catch (Exception Err)
             {
@@ -122,7 +117,7 @@ namespace KBiExpedBD
             object[] __Data;
             if (!(Data is DBNull))
             {
-                __Data = (object[])Data;
+                __Data = Data as object[] ?? new object[] { Data };
             }
             else
             {
@@ -305,7 +300,7 @@ namespace KBiExpedBD
             }
             else
             {
-                __pDataIN = (object[])pDataIN;
+                __pDataIN = pDataIN as object[] ?? new object[] { pDataIN };
             }
 
 
@@ -481,14 +476,10 @@ namespace KBiExpedBD
                 pDataOUT = __pDataOUT;
                 return __valor;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Err)
             {
                 InicializaServer();
-                object[] __pDataIN = (object[])pDataIN;
-                object[] __pDataOUT;
-                int __valor = com.EjecutarSQL(__pDataIN, out __pDataOUT, out pStError);
-                pDataOUT = __pDataOUT;
-                return __valor;
+                throw new COMException(Err.GetType().FullName + "  " + Message);
             }
             catch (Exception Err)
             {

@@ -128,6 +128,7 @@ namespace KBiExped.Tests
             Login("maria");
             Assert.Equal(1, g_servidor.AS_DataRequest("dspDatos", DBNull.Value));
             Assert.Equal(2, g_servidor.AS_DataRequest("dspDatos", new object[] { "a", 5 }));
+            Assert.Equal(1, g_servidor.AS_DataRequest("dspDatos", 7));
         }
 
         [Fact]
@@ -139,6 +140,7 @@ namespace KBiExped.Tests
             Assert.Equal(new object[] { "" }, (object[])__datos);
             Assert.Equal(2, g_servidor.Generic(new object[] { "a", 5 }, out __datos));
             Assert.Equal(new object[] { "a", 5 }, (object[])__datos);
+            Assert.Equal(1, g_servidor.Generic(7, out __datos));
         }
 
         [Fact]
@@ -192,28 +194,33 @@ namespace KBiExped.Tests
             Assert.Equal("Sentencia SQL vacia", __error);
         }
 
-        // Mono's net.tcp channel reports a dropped session as a TimeoutException: these three calls
-        // reconnect on it; the other four answer it with the inactivity message (Job14).
+        // Mono's net.tcp channel reports a dropped session as a TimeoutException. AS_GetRecords reconnects
+        // and repeats the call; a write that timed out may already be done on the server, so
+        // AS_ApplyUpdates and EjecutarSQL reconnect and answer with the inactivity message, not sending it again.
         [Fact]
-        public void Job13_TrasCaerLaConexionReconectaYRepiteLaLlamada()
+        public void Job13_TrasCaerLaConexionReconectaYSoloRepiteLaLectura()
         {
             Login("maria");
+            Grabar("dspReconectar", new byte[] { 5 });
             object __params = DBNull.Value, __datos;
             string __error;
-            Action[] __llamadas =
+            Action[] __escrituras =
             {
-                () => Assert.Same(DBNull.Value, Grabar("dspReconectar", new byte[] { 5 })),
-                () => Assert.Equal(new byte[] { 5 }, Leer("dspReconectar", ref __params)),
-                () => Assert.Equal(0, g_servidor.EjecutarSQL(new object[] { "SELECT 1" }, out __datos, out __error)),
+                () => Grabar("dspReconectar", new byte[] { 6 }),
+                () => g_servidor.EjecutarSQL(new object[] { "SELECT 1" }, out __datos, out __error),
             };
-            foreach (var __llamada in __llamadas)
+            foreach (var __escritura in __escrituras)
             {
                 ReiniciarHost(true);
                 g_consola.GetStringBuilder().Clear();
-                __llamada();
-                Assert.StartsWith("ProgramLogin maria", g_consola.ToString());
-                Assert.EndsWith("usuario=maria" + Environment.NewLine, g_consola.ToString());
+                Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(__escritura).Message);
+                Assert.Equal("ProgramLogin maria usuario=" + Environment.NewLine, g_consola.ToString());
             }
+            ReiniciarHost(true);
+            g_consola.GetStringBuilder().Clear();
+            Assert.Equal(new byte[] { 5 }, Leer("dspReconectar", ref __params));
+            Assert.StartsWith("ProgramLogin maria", g_consola.ToString());
+            Assert.EndsWith("AS_GetRecords dspReconectar usuario=maria" + Environment.NewLine, g_consola.ToString());
         }
 
         [Fact]
