@@ -17,8 +17,8 @@ namespace KBiExpedBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 
@@ -252,8 +252,8 @@ namespace KBiExpedBD
         }
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = valueA;
+            g_puerto = valueB;
             com = new ServiceWrapper<IKBiExpedWCF>(valueA, valueB).Channel;
         }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
@@ -408,8 +408,7 @@ namespace KBiExpedBD
             try
             {
                 object[] __pDataIN = (object[])pDataIN;
-                int _respuesta=com.GenerarRMT(__pDataIN);
-                return _respuesta;
+                return com.GenerarRMT(__pDataIN);
             }
             catch (FaultException Err)
             {
@@ -488,7 +487,7 @@ namespace KBiExpedBD
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);

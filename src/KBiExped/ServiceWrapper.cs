@@ -6,10 +6,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        // valueA: host del servidor de aplicaciones; valueB: su puerto TCP.
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            var __direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1));
+            var __direccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name.Substring(1));
             Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), __direccion).CreateChannel();
         }
     }
