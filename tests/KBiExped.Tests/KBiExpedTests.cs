@@ -70,7 +70,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job01_SetAppserverConectaYDisposeCierraElCanal()
+        public void SetAppserverConectaYDisposeCierraElCanal()
         {
             g_servidor.BuscarFechaServidor();
             g_servidor.Dispose();
@@ -79,7 +79,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job02_ProgramLoginDevuelveCodigoDatosYError()
+        public void ProgramLoginDevuelveCodigoDatosYError()
         {
             object __datos;
             string __error;
@@ -94,7 +94,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job03_LeerPorProveedor()
+        public void LeerPorProveedor()
         {
             Login("maria");
             Grabar("dspLeer", new byte[] { 1, 2, 3 });
@@ -110,7 +110,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job04_EscribirPorProveedor()
+        public void EscribirPorProveedor()
         {
             Login("maria");
             int __errores;
@@ -123,7 +123,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job05_DataRequestEnviaDBNullComoUnVacio()
+        public void DataRequestEnviaDBNullComoUnVacio()
         {
             Login("maria");
             Assert.Equal(1, g_servidor.AS_DataRequest("dspDatos", DBNull.Value));
@@ -132,7 +132,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job06_GenericEnviaDBNullComoUnVacio()
+        public void GenericEnviaDBNullComoUnVacio()
         {
             Login("maria");
             object __datos;
@@ -144,14 +144,14 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job07_BuscarFechaServidor()
+        public void BuscarFechaServidor()
         {
             Login("maria");
             Assert.InRange(g_servidor.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
         [Fact]
-        public void Job08_ActualizarSalidas()
+        public void ActualizarSalidas()
         {
             Login("maria");
             g_servidor.ActualizarSalidas("EXP001");
@@ -159,7 +159,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job09_BuscarPathProgramaArreglo()
+        public void BuscarPathProgramaArreglo()
         {
             Login("maria");
             object __rutas;
@@ -168,14 +168,14 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job10_GenerarRMT()
+        public void GenerarRMT()
         {
             Login("maria");
             Assert.Equal(3, g_servidor.GenerarRMT(new object[] { "a", "b", "c" }));
         }
 
         [Fact]
-        public void Job11_AsignaEmpresa()
+        public void AsignaEmpresa()
         {
             Login("maria");
             g_servidor.AsignaEmpresa(new object[] { "EMP01" });
@@ -183,7 +183,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job12_EjecutarSQL()
+        public void EjecutarSQL()
         {
             Login("maria");
             object __datos;
@@ -198,7 +198,7 @@ namespace KBiExped.Tests
         // and repeats the call; a write that timed out may already be done on the server, so
         // AS_ApplyUpdates and EjecutarSQL reconnect and answer with the inactivity message, not sending it again.
         [Fact]
-        public void Job13_TrasCaerLaConexionReconectaYSoloRepiteLaLectura()
+        public void TrasCaerLaConexionReconectaYSoloRepiteLaLectura()
         {
             Login("maria");
             Grabar("dspReconectar", new byte[] { 5 });
@@ -224,7 +224,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job13_ReloginRechazadoLanzaCOMExceptionConElErrorDelServidor()
+        public void ReloginRechazadoLanzaCOMExceptionConElErrorDelServidor()
         {
             Login("");
             ReiniciarHost(true);
@@ -233,7 +233,7 @@ namespace KBiExped.Tests
         }
 
         [Fact]
-        public void Job14_ErroresLleganComoCOMException()
+        public void ErroresLleganComoCOMException()
         {
             Login("maria");
             object __params = DBNull.Value;
